@@ -113,7 +113,7 @@ public class Event : MonoBehaviour
 
     public void EndGame()
     {
-
+        Manager.GetInstance().GameManager.GameOver();
     }    
 
     public void Ranking()

@@ -96,11 +96,9 @@ namespace Project
 			CurCreateCount = 0;
 			KillCount = 0;
 			PlayTime = 0;
-			HighScore = 0;
 			ComboCount = 0;
 			ComboTime = 0;
 			BonusScore = 0;
-			IsVibrate = false;
 		}
 		
 		//  Init
@@ -121,7 +119,6 @@ namespace Project
 		
 		public void ReStart()
 		{
-			// InitData also zeroes HighScore and turns vibration off.
 			InitData();
 			Manager.GetInstance().GameManager.ReStart();
 		}
