@@ -88,9 +88,9 @@ public static class Program
                     break;
             }
         }
-        catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException || e is NullReferenceException)
+        catch (Exception e)
         {
-            Console.WriteLine("cannot do '" + line + "': " + e);
+            Console.WriteLine("cannot do '" + line + "': " + e.Message);
         }
     }
 

@@ -65,6 +65,7 @@ public class MoreJobTests
         Assert.Equal(new[] { "" + (int)p.C.PlayTime * 5, "5", "0", "" + total },
             new[] { "Msg2", "Msg3", "Msg4", "Msg5" }.Select(m => p.Text("UI/TBWindow/" + m)));
         Assert.Equal(total, p.C.HighScore);
+        Assert.Contains($"\"_Score\":{total},", File.ReadAllText(Path.Combine(p.Data, "PlayerData.json")));
         p.Do("click UI/TBWindow/YesButton");
         Assert.Equal(gameState.Count, p.Game.GameState);
         Assert.Equal((0f, 0, 0, 0, total), (p.C.PlayTime, p.C.KillCount, p.C.BonusScore, p.C.EnemyCount, p.C.HighScore));
@@ -91,6 +92,15 @@ public class MoreJobTests
         Assert.Equal(("Name : Player", "Score : 0"), (p.Text("Canvas/Panel/MyName"), p.Text("Canvas/Panel/MyScore")));
         p.Do("click Canvas/Panel/Close");
         Assert.False(UnityEngine.SceneManagement.SceneManager.GetSceneByName("Ranking").isLoaded);
+    }
+
+    [Fact]
+    public void RankingWithoutTheServerChangesNothing()
+    {
+        using var p = new Play();
+        p.Title().Do("click Title/Ranking");
+        Assert.False(UnityEngine.SceneManagement.SceneManager.GetSceneByName("Ranking").isLoaded);
+        Assert.Empty(p.C.RankingList);
     }
 
     [Fact]
