@@ -41,7 +41,6 @@ namespace UnityEngine
         public Rigidbody rigidbody { get; internal set; }
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public Collider collider { get; internal set; }
     }
 
     internal static class Physics
@@ -76,7 +75,7 @@ namespace UnityEngine
                     touching.Add((a, b));
                     if (depth > 0) Resolve(a.body, b.body, n, depth, dt);
                 }
-            Notify(contacts, touching, "OnCollision", (self, other) => new Collision { gameObject = other.gameObject, rigidbody = other.body, collider = other });
+            Notify(contacts, touching, "OnCollision", (self, other) => new Collision { gameObject = other.gameObject, rigidbody = other.body });
             Notify(triggers, inside, "OnTrigger", (self, other) => other);
         }
 
