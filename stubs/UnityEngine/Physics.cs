@@ -53,7 +53,8 @@ namespace UnityEngine
         internal static void Step(float dt)
         {
             List<Collider> all = Engine.Live.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Collider>()).ToList();
-            foreach (Rigidbody rb in all.Select(c => c.body).Where(b => b != null).Distinct())
+            List<Rigidbody> body = all.Select(c => c.body).ToList();
+            foreach (Rigidbody rb in body.Where(b => b != null).Distinct())
             {
                 rb.velocity += gravity * dt;
                 rb.transform.position += rb.velocity * dt;
@@ -64,8 +65,8 @@ namespace UnityEngine
                 for (int j = 0; j < all.Count; j++)
                 {
                     Collider a = all[i], b = all[j];
-                    if (a.gameObject == b.gameObject || !(a is SphereCollider) || a.body == null) continue;
-                    if (b.body != null && !(b is SphereCollider && i < j) && !b.isTrigger) continue;
+                    if (a.gameObject == b.gameObject || !(a is SphereCollider) || body[i] == null) continue;
+                    if (body[j] != null && !(b is SphereCollider && i < j) && !b.isTrigger) continue;
                     if (!Overlap((SphereCollider)a, b, out Vector3 n, out float depth)) continue;
                     if (a.isTrigger || b.isTrigger)
                     {
@@ -73,7 +74,7 @@ namespace UnityEngine
                         continue;
                     }
                     touching.Add((a, b));
-                    if (depth > 0) Resolve(a.body, b.body, n, depth, dt);
+                    if (depth > 0) Resolve(body[i], body[j], n, depth, dt);
                 }
             Notify(contacts, touching, "OnCollision", (self, other) => new Collision { gameObject = other.gameObject, rigidbody = other.body });
             Notify(triggers, inside, "OnTrigger", (self, other) => other);
