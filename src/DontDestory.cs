@@ -20,5 +20,7 @@ public class DontDestory : MonoBehaviour
             NetworkManager = (GameObject)Instantiate(Resources.Load("Prefabs/Manager/NetworkManager"), Vector3.zero, Quaternion.identity);
             NetworkManager.name = "NetworkManager";
         }
+
+        Manager.GetInstance().DataManager.Load();
     }
 }

@@ -24,6 +24,7 @@ public class JobTests
     public void OptionsAreShownChangedSavedAndLoaded()
     {
         string data;
+        int high;
         using (var p = new Play())
         {
             p.Title().Do("click Title/OptionButton");
@@ -36,15 +37,20 @@ public class JobTests
             Assert.True(p.C.IsVibrate);
             Assert.True(p.Shown("Title/Option/OnCheck/Image"));
             Assert.False(p.Shown("Title/Option/OffCheck/Image"));
-            p.Do("click Title/Option/Close");
+            p.Do("click Title/Option/Close", "click Title/StartGame", "wait 3.1").Survive(1).Do("place Player 0 -0.5 7.5", "wait 3");
+            Assert.True(p.C.HighScore > 0);
+            high = p.C.HighScore;
             data = p.Data;
         }
         using (var p = new Play(data))
         {
-            p.Round();
-            Assert.Equal(0.3f, SoundManager.instance.SoundVolume);
-            Assert.Equal(0.6f, SoundManager.instance.BGMVolume);
+            p.Title().Do("click Title/OptionButton");
+            Assert.Equal((0.3f, 0.6f, 0.6f), (p.Obj("Title/Option/SoundBar").GetComponent<Slider>().value,
+                p.Obj("Title/Option/BgmBar").GetComponent<Slider>().value, p.Music.volume));
+            Assert.True(p.Shown("Title/Option/OnCheck/Image"));
             Assert.True(p.C.IsVibrate);
+            p.Do("click Title/Option/Close");
+            Assert.Contains($"\"_Score\":{high},", File.ReadAllText(Path.Combine(data, "PlayerData.json")));
         }
     }
 
@@ -103,6 +109,9 @@ public class JobTests
     {
         using var p = new Play();
         p.Round().Do("place Player 0 -0.5 0", $"place {p.Enemy().name} 0 -0.5 1", "wait 0.02");
+        Transform camera = p.Obj("Camera").transform;
+        Vector3 Follow() => p.Player.transform.position - Vector3.forward * 10 + Vector3.up * 5;
+        Assert.InRange(Vector3.Distance(camera.position, Follow()), 1e-6f, 0.3f);
         Vector3 v = p.Enemy()._Rigidbody.velocity;
         Assert.InRange(v.magnitude, 9f, 13f);
         Assert.True(v.y > 3f && v.z > 7f);
@@ -110,6 +119,8 @@ public class JobTests
         p.Do("key F12 down", "place Player 0 -0.5 0", $"place {p.Enemy().name} 0 -0.5 1", "wait 0.02");
         Assert.Equal(5, p.C.BonusScore);
         Assert.True(p.Enemy()._Rigidbody.velocity.magnitude > 18f);
+        p.Do("wait 0.3");
+        Assert.Equal(Follow(), camera.position);
     }
 
     [Fact]
