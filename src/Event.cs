@@ -214,7 +214,7 @@ public class Event : MonoBehaviour
                 if (Name.text.Length >= 3)
                 {
                     Project.Common.GetInstance().Name = Name.text;
-                    Manager.GetInstance().NetworkManager.SaveScoreOnServer(Name.text, Project.Common.GetInstance().GetNowScore());
+                    Manager.GetInstance().NetworkManager.SaveScoreOnServer(Name.text, Project.Common.GetInstance().HighScore);
                 }
             }
         }

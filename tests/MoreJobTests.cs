@@ -107,18 +107,20 @@ public class MoreJobTests
     public void SendingANameStoresItOnceAndWarnsOnTheSameName()
     {
         using var server = Server(("Bob", 500));
-        using var p = new Play();
+        string data = Directory.CreateTempSubdirectory().FullName;
+        File.WriteAllText(Path.Combine(data, "PlayerData.json"), "{\"_PlayerName\":\"Player\",\"_Score\":20,\"_Sound\":1,\"_BGM\":1}");
+        using var p = new Play(data);
         p.Title().Do("click Title/Ranking", "type Canvas/Panel/NameForRanking ab-c!de_fghijklm");
         Assert.Equal("abcdefghij", p.Obj("Canvas/Panel/NameForRanking").GetComponent<UnityEngine.UI.InputField>().text);
         p.Do("type Canvas/Panel/NameForRanking Al", "click Canvas/Panel/Send");
         Assert.Equal("Bob,500\n", Board());
         p.Do("type Canvas/Panel/NameForRanking Ann", "click Canvas/Panel/Send");
-        Assert.Equal("Bob,500\nAnn,0\n", Board());
+        Assert.Equal("Bob,500\nAnn,20\n", Board());
         Assert.Equal("Ann", p.C.RankingList[1]._GO.transform.FindChild("Name").GetComponent<UnityEngine.UI.Text>().text);
         Assert.False(p.Shown("Canvas/Panel/SameNameWarning"));
         p.Do("type Canvas/Panel/NameForRanking Ann", "click Canvas/Panel/Send");
         Assert.True(p.Shown("Canvas/Panel/SameNameWarning"));
-        Assert.Equal("Bob,500\nAnn,0\n", Board());
+        Assert.Equal("Bob,500\nAnn,20\n", Board());
     }
 
     [Fact]
