@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -142,7 +143,9 @@ public static class Scenes
         };
         Obj("ItemManager", null, typeof(ItemManager));
         Event events = Obj("Event", null, typeof(Event)).GetComponent<Event>();
-        Obj("Camera", null, typeof(ThirdCamera), typeof(MainCamera));
+        ThirdCamera camera = Obj("Camera", null, typeof(ThirdCamera), typeof(MainCamera)).GetComponent<ThirdCamera>();
+        foreach (var (field, value) in new[] { ("_BaseShakeIntensity", 0.3f), ("_BaseShakeDecay", 0.03f) })
+            typeof(ThirdCamera).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(camera, value);
 
         GameObject stage = Obj("Stage", null, typeof(BoxCollider));
         stage.tag = "Stage";
