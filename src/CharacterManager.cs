@@ -131,11 +131,8 @@ public class CharacterManager : MonoBehaviour
     {
         // 오브젝트 생성
         Player = Instantiate(Resources.Load("Prefabs/Player"), Vector3.zero, Quaternion.identity) as GameObject;
-        // GetComponent runs before the null check below, so a failed Instantiate throws here
-        // rather than returning false.
-        CharacterMoveScript = Player.GetComponent<CharacterMove>();
-
         if (Player == null) return false;
+        CharacterMoveScript = Player.GetComponent<CharacterMove>();
 
         Player.name = "Player";
 
@@ -223,6 +220,8 @@ public class CharacterManager : MonoBehaviour
 
     public void StartFeverTime()
     {
+        // A fever already running is not started again, so the values it restores stay unboosted.
+        if (Fever) return;
         StartCoroutine("FeverTimeCoroutine");
     }
     IEnumerator FeverTimeCoroutine()
@@ -230,7 +229,6 @@ public class CharacterManager : MonoBehaviour
         // 피버 스킬 사용
         // 피버 동안 파워와 무게 증가
         float PrevPower = CharacterMoveScript.Power;
-        float PrevMass = CharacterMoveScript.CharRigidbody.mass;
 
         // Fever adds a flat 10 to both power and mass on top of the current values. For example,
         // with power 11 and mass 1, fever runs at power 21 and mass 11.
@@ -246,9 +244,8 @@ public class CharacterManager : MonoBehaviour
         // 버프 이펙트 사용
         StartCoroutine(Manager.GetInstance().UIManager.BuffImage(2, FeverTime));
 
-        // Power and mass return to the values captured when this fever started, not to the base
-        // values. A second StartFeverTime during an active fever would capture the boosted values,
-        // and those would then persist.
+        // Power returns to the value captured when this fever started, not to the base value; mass
+        // drops by the 10 it gained, so a powerup's mass taken or lost meanwhile still counts.
         yield return new WaitForSeconds(FeverTime);
 
         // The combo count resets when the fever ends.
@@ -262,7 +259,7 @@ public class CharacterManager : MonoBehaviour
 
         // 수치 되돌리기
         CharacterMoveScript.Power = PrevPower;
-        CharacterMoveScript.CharRigidbody.mass = PrevMass;
+        CharacterMoveScript.CharRigidbody.mass -= 10.0f;
     }
 
     //이펙트 컨트롤

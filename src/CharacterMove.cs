@@ -39,11 +39,11 @@ public class CharacterMove : MonoBehaviour
         get { return _TurnSpeed; }
         set
         {
-            float BaseMoveSpeed = Manager.GetInstance().CharacterManager.BaseMoveSpeed;
+            float BaseTurnSpeed = Manager.GetInstance().CharacterManager.BaseTurnSpeed;
             float MaxMoveSpped = Manager.GetInstance().CharacterManager.BaseMaxSpeed;
-            if (value < BaseMoveSpeed)
+            if (value < BaseTurnSpeed)
             {
-                _TurnSpeed = BaseMoveSpeed;
+                _TurnSpeed = BaseTurnSpeed;
             }
             else if (value > MaxMoveSpped)
             {

@@ -146,9 +146,17 @@ public class JobTests
         p.Round().Do("key F12 down");
         Assert.Equal((21f, 11f, 1.5f), (p.Player.Power, p.Player.CharRigidbody.mass, p.Music.pitch));
         Assert.True(p.Shown("UI/Buff/Fever"));
-        p.Survive(6.5);
+        p.Survive(1).Do("key F12 up", "key F12 down");
+        Assert.Equal((21f, 11f), (p.Player.Power, p.Player.CharRigidbody.mass));
+        p.Survive(3.5);
+        for (int i = 0; i < 40 && !p.Items.Any(); i++) p.Do("wait 0.02");
+        Item item = p.Items.First();
+        item.ItemType = ItemManager.EnumItemType.Powerup;
+        p.Do("place Player 0 -0.5 0", $"place {item.name} 0 -0.5 0.5", "wait 0.04");
+        Assert.Equal((21f, 12f), (p.Player.Power, p.Player.CharRigidbody.mass));
+        p.Survive(1.5);
         Assert.True(p.Chars.Fever);
-        p.Survive(1);
+        p.Survive(4.5);
         Assert.Equal((11f, 1f, 1f), (p.Player.Power, p.Player.CharRigidbody.mass, p.Music.pitch));
         Assert.False(p.Chars.Fever);
     }

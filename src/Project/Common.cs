@@ -132,7 +132,7 @@ namespace Project
 			Transform btn = window.transform.FindChild( "YesButton" );
 			UnityEngine.UI.Button yBtn = btn.GetComponent<UnityEngine.UI.Button>();
 			
-			MyDelegate YesFunc = new MyDelegate (yFunc);
+			MyDelegate YesFunc = yFunc;
 			if (YesFunc != null) {
 				// Clearing first keeps repeated shows from stacking handlers.
 				yBtn.onClick.RemoveAllListeners();
@@ -141,7 +141,7 @@ namespace Project
 			
 			btn = window.transform.FindChild( "NoButton" );
 			UnityEngine.UI.Button nBtn = btn.GetComponent<UnityEngine.UI.Button>();
-			MyDelegate NoFunc = new MyDelegate (Nfunc);
+			MyDelegate NoFunc = Nfunc;
 			if (NoFunc != null) {
 				nBtn.onClick.RemoveAllListeners();
 				nBtn.onClick.AddListener (() => { NoFunc (); });
