@@ -139,7 +139,7 @@ public class CharacterMove : MonoBehaviour
 
     void Start()
     {
-        EffectSound = (AudioSource)GetComponent<AudioSource>();
+        EffectSound = GetComponent<AudioSource>();
 
         CharTransform = gameObject.GetComponent<Transform>();
         CharRigidbody = gameObject.GetComponent<Rigidbody>();

@@ -79,22 +79,22 @@ public class UIManager
         if (Ready != null)
         {
             // Hides the countdown children "3", "2", "1" and "Start" by name.
-            GameObject IMG = (GameObject)Ready.transform.FindChild("3").gameObject;
+            GameObject IMG = Ready.transform.FindChild("3").gameObject;
             if (IMG != null)
             {
                 IMG.SetActive(false);
             }
-            IMG = (GameObject)Ready.transform.FindChild("2").gameObject;
+            IMG = Ready.transform.FindChild("2").gameObject;
             if (IMG != null)
             {
                 IMG.SetActive(false);
             }
-            IMG = (GameObject)Ready.transform.FindChild("1").gameObject;
+            IMG = Ready.transform.FindChild("1").gameObject;
             if (IMG != null)
             {
                 IMG.SetActive(false);
             }
-            IMG = (GameObject)Ready.transform.FindChild("Start").gameObject;
+            IMG = Ready.transform.FindChild("Start").gameObject;
             if (IMG != null)
             {
                 IMG.SetActive(false);
@@ -111,13 +111,13 @@ public class UIManager
             {
                 // Combo sits under "Ingame", so this lookup needs Ingame to be found by name at
                 // this point.
-                Combo = (GameObject)ig.transform.FindChild("Combo").transform.gameObject;
+                Combo = ig.transform.FindChild("Combo").transform.gameObject;
             }
         }
         
         if (Combo != null)
         {
-            Text comboTxt = (Text)Combo.transform.FindChild("Text").transform.GetComponent<Text>();
+            Text comboTxt = Combo.transform.FindChild("Text").transform.GetComponent<Text>();
             if (comboTxt != null)
             {
                 comboTxt.text = "";
@@ -180,7 +180,7 @@ public class UIManager
         }
         if (L != null)
         {
-            Image IMG = (Image)_L.transform.GetComponent<Image>();
+            Image IMG = _L.transform.GetComponent<Image>();
             if (IMG != null)
             {
                 // OrgColor is shared by L and R, so the last button pressed decides the colour
@@ -199,7 +199,7 @@ public class UIManager
         }
         if (L != null)
         {
-            Image IMG = (Image)_L.transform.GetComponent<Image>();
+            Image IMG = _L.transform.GetComponent<Image>();
             if (IMG != null)
             {
                 IMG.color = OrgColor;
@@ -215,7 +215,7 @@ public class UIManager
         }
         if (R != null)
         {
-            Image IMG = (Image)_R.transform.GetComponent<Image>();
+            Image IMG = _R.transform.GetComponent<Image>();
             if (IMG != null)
             {
                 OrgColor = IMG.color;
@@ -232,7 +232,7 @@ public class UIManager
         }
         if (R != null)
         {
-            Image IMG = (Image)_R.transform.GetComponent<Image>();
+            Image IMG = _R.transform.GetComponent<Image>();
             if (IMG != null)
             {
                 IMG.color = OrgColor;
@@ -257,28 +257,28 @@ public class UIManager
             HideReady();
 
             GameObject IMG = null;
-            IMG = (GameObject)Ready.transform.FindChild("3").gameObject;
+            IMG = Ready.transform.FindChild("3").gameObject;
             if (IMG != null)
             {
                 IMG.SetActive(true);
                 yield return new WaitForSeconds(0.9f);
                 IMG.SetActive(false);
             }
-            IMG = (GameObject)Ready.transform.FindChild("2").gameObject;
+            IMG = Ready.transform.FindChild("2").gameObject;
             if (IMG != null)
             {
                 IMG.SetActive(true);
                 yield return new WaitForSeconds(0.9f);
                 IMG.SetActive(false);
             }
-            IMG = (GameObject)Ready.transform.FindChild("1").gameObject;
+            IMG = Ready.transform.FindChild("1").gameObject;
             if (IMG != null)
             {
                 IMG.SetActive(true);
                 yield return new WaitForSeconds(0.9f);
                 IMG.SetActive(false);
             }
-            IMG = (GameObject)Ready.transform.FindChild("Start").gameObject;
+            IMG = Ready.transform.FindChild("Start").gameObject;
             if (IMG != null)
             {
                 IMG.SetActive(true);
@@ -303,7 +303,7 @@ public class UIManager
         {
             Combo.SetActive(true);
             Text ComboTxt = null;
-            ComboTxt = (Text)Combo.transform.FindChild("Text").transform.GetComponent<Text>();
+            ComboTxt = Combo.transform.FindChild("Text").transform.GetComponent<Text>();
             if (ComboTxt != null)
             {
                 if (Common.GetInstance().ComboCount > 0)
@@ -330,17 +330,17 @@ public class UIManager
             Buff.SetActive(true);
             if (buffIndex == 0)
             {
-                GameObject Img = (GameObject)Buff.transform.FindChild("Powerup").transform.gameObject;
+                GameObject Img = Buff.transform.FindChild("Powerup").transform.gameObject;
                 if (Img != null)
                 {
                     Img.SetActive(true);
                 }
-                Img = (GameObject)Buff.transform.FindChild("Slow").transform.gameObject;
+                Img = Buff.transform.FindChild("Slow").transform.gameObject;
                 if (Img != null)
                 {
                     Img.SetActive(false);
                 }
-                Img = (GameObject)Buff.transform.FindChild("Fever").transform.gameObject;
+                Img = Buff.transform.FindChild("Fever").transform.gameObject;
                 if (Img != null)
                 {
                     Img.SetActive(false);
@@ -348,17 +348,17 @@ public class UIManager
             }
             else if(buffIndex == 1)
             {
-                GameObject Img = (GameObject)Buff.transform.FindChild("Powerup").transform.gameObject;
+                GameObject Img = Buff.transform.FindChild("Powerup").transform.gameObject;
                 if (Img != null)
                 {
                     Img.SetActive(false);
                 }
-                Img = (GameObject)Buff.transform.FindChild("Slow").transform.gameObject;
+                Img = Buff.transform.FindChild("Slow").transform.gameObject;
                 if (Img != null)
                 {
                     Img.SetActive(true);
                 }
-                Img = (GameObject)Buff.transform.FindChild("Fever").transform.gameObject;
+                Img = Buff.transform.FindChild("Fever").transform.gameObject;
                 if (Img != null)
                 {
                     Img.SetActive(false);
@@ -366,17 +366,17 @@ public class UIManager
             }
             else
             {
-                GameObject Img = (GameObject)Buff.transform.FindChild("Powerup").transform.gameObject;
+                GameObject Img = Buff.transform.FindChild("Powerup").transform.gameObject;
                 if (Img != null)
                 {
                     Img.SetActive(false);
                 }
-                Img = (GameObject)Buff.transform.FindChild("Slow").transform.gameObject;
+                Img = Buff.transform.FindChild("Slow").transform.gameObject;
                 if (Img != null)
                 {
                     Img.SetActive(false);
                 }
-                Img = (GameObject)Buff.transform.FindChild("Fever").transform.gameObject;
+                Img = Buff.transform.FindChild("Fever").transform.gameObject;
                 if (Img != null)
                 {
                     Img.SetActive(true);
@@ -392,7 +392,7 @@ public class UIManager
     public void SameNameExistsOnOff(bool bShow)
     {
         // Resolves the path Canvas/Panel/SameNameWarning on every call. Any missing link throws.
-        GameObject WaringObj = (GameObject)GameObject.Find("Canvas").transform.FindChild("Panel").FindChild("SameNameWarning").transform.gameObject;
+        GameObject WaringObj = GameObject.Find("Canvas").transform.FindChild("Panel").FindChild("SameNameWarning").transform.gameObject;
         WaringObj.SetActive(bShow);
     }
     #endregion
