@@ -17,14 +17,14 @@ public class CharacterMove : MonoBehaviour
         set
         {
             float BaseMoveSpeed = Manager.GetInstance().CharacterManager.BaseMoveSpeed;
-            float MaxMoveSpped = Manager.GetInstance().CharacterManager.BaseMaxSpeed;
+            float MaxMoveSpeed = Manager.GetInstance().CharacterManager.BaseMaxSpeed;
             if (value < BaseMoveSpeed)
             {
                 _MoveSpeed = BaseMoveSpeed;
             }
-            else if (value > MaxMoveSpped)
+            else if (value > MaxMoveSpeed)
             {
-                _MoveSpeed = MaxMoveSpped;
+                _MoveSpeed = MaxMoveSpeed;
             }
             else
             {
@@ -40,14 +40,14 @@ public class CharacterMove : MonoBehaviour
         set
         {
             float BaseTurnSpeed = Manager.GetInstance().CharacterManager.BaseTurnSpeed;
-            float MaxMoveSpped = Manager.GetInstance().CharacterManager.BaseMaxSpeed;
+            float MaxMoveSpeed = Manager.GetInstance().CharacterManager.BaseMaxSpeed;
             if (value < BaseTurnSpeed)
             {
                 _TurnSpeed = BaseTurnSpeed;
             }
-            else if (value > MaxMoveSpped)
+            else if (value > MaxMoveSpeed)
             {
-                _TurnSpeed = MaxMoveSpped;
+                _TurnSpeed = MaxMoveSpeed;
             }
             else
             {

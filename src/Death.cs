@@ -23,7 +23,7 @@ public class Death : MonoBehaviour
     {
         if (Other.tag.Equals("Enemy"))
         {
-            Manager.GetInstance().EnemyManager.DestoryEnemy(Other.transform.name);
+            Manager.GetInstance().EnemyManager.DestroyEnemy(Other.transform.name);
         }
 
         if (Other.tag.Equals("Player"))

@@ -78,7 +78,7 @@ public class EnemyManager : MonoBehaviour
     /// <summary>
     /// An enemy whose kill timer is still running when it falls is the player's kill.
     /// </summary>
-    public void DestoryEnemy(string Name)
+    public void DestroyEnemy(string Name)
     {
         Enemy Target = EnemyList.Find(e => e._GO != null && e._GO.name == Name);
         if (Target == null)

@@ -50,7 +50,7 @@ public class GameManager : MonoBehaviour
     private void RoundSet()
     {
         Manager.GetInstance().CharacterManager.CreateCharacter();
-        Manager.GetInstance().UIManager.IngamsSet();
+        Manager.GetInstance().UIManager.IngameSet();
         Common.GetInstance().DisplayInit();
         StartCoroutine(Manager.GetInstance().UIManager.SetReady());
     }

@@ -71,12 +71,12 @@ public class Ranking : MonoBehaviour {
 
             for (int i = 0; i < Project.Common.GetInstance().RankingList.Count; i++)
             {
-                RankData _Index = Project.Common.GetInstance().RankingList[i];
+                RankData _RankData = Project.Common.GetInstance().RankingList[i];
                 // SetParent with false keeps the prefab's local layout, so the grid can place the
                 // row.
-                _Index._GO = (GameObject)Instantiate(Resources.Load("Prefabs/RankItem"), Vector3.zero, Quaternion.identity);
-                _Index._GO.transform.SetParent(Parent.transform, false);
-                GameObject _Object = _Index._GO;
+                _RankData._GO = (GameObject)Instantiate(Resources.Load("Prefabs/RankItem"), Vector3.zero, Quaternion.identity);
+                _RankData._GO.transform.SetParent(Parent.transform, false);
+                GameObject _Object = _RankData._GO;
                 Transform _Transform = _Object.transform.FindChild("Grade");
                 _Transform.GetComponent<Text>().text = "" + (i + 1);
 
@@ -118,9 +118,9 @@ public class Ranking : MonoBehaviour {
                     }
                 }
                 _Transform = _Object.transform.FindChild("Name");
-                _Transform.GetComponent<Text>().text = _Index._Name;
+                _Transform.GetComponent<Text>().text = _RankData._Name;
                 _Transform = _Object.transform.FindChild("Score");
-                _Transform.GetComponent<Text>().text = "" + _Index._Score;                
+                _Transform.GetComponent<Text>().text = "" + _RankData._Score;                
             }
             ScrollSize();          
         }

@@ -51,9 +51,9 @@ public class ThirdCamera : MonoBehaviour
 			{
 				// When the character is dead, the camera drops to ground level behind the target
 				// and the shake is no longer applied.
-				Vector3 _NeWTragetPos = _Target.position - (Vector3.forward * _Distance);
-				_NeWTragetPos.y = 0;
-				_Transform.position = _NeWTragetPos;
+				Vector3 _NewTargetPos = _Target.position - (Vector3.forward * _Distance);
+				_NewTargetPos.y = 0;
+				_Transform.position = _NewTargetPos;
 			}
 			else
 			{

@@ -145,7 +145,7 @@ public class UIManager
     /// <summary>
     /// Enables the in-game window before hiding the countdown, buff and combo children.
     /// </summary>
-    public void IngamsSet()
+    public void IngameSet()
     {
         Common.GetInstance().WindowEnabler("Ingame", true);
         Common.GetInstance().WindowEnabler("TBWindow", false);
@@ -241,7 +241,7 @@ public class UIManager
     }
 
     /// <summary>
-    /// Does nothing unless Ready was already cached, for example by IngamsSet. The full countdown
+    /// Does nothing unless Ready was already cached, for example by IngameSet. The full countdown
     /// lasts 0.9 * 3 + 0.32 = 3.02 seconds.
     /// </summary>
     public IEnumerator SetReady()
@@ -392,8 +392,8 @@ public class UIManager
     public void SameNameExistsOnOff(bool bShow)
     {
         // Resolves the path Canvas/Panel/SameNameWarning on every call. Any missing link throws.
-        GameObject WaringObj = GameObject.Find("Canvas").transform.FindChild("Panel").FindChild("SameNameWarning").transform.gameObject;
-        WaringObj.SetActive(bShow);
+        GameObject WarningObj = GameObject.Find("Canvas").transform.FindChild("Panel").FindChild("SameNameWarning").transform.gameObject;
+        WarningObj.SetActive(bShow);
     }
     #endregion
 }
