@@ -132,19 +132,17 @@ namespace Project
 			Transform btn = window.transform.FindChild( "YesButton" );
 			UnityEngine.UI.Button yBtn = btn.GetComponent<UnityEngine.UI.Button>();
 			
-			MyDelegate YesFunc = yFunc;
-			if (YesFunc != null) {
+			if (yFunc != null) {
 				// Clearing first keeps repeated shows from stacking handlers.
 				yBtn.onClick.RemoveAllListeners();
-				yBtn.onClick.AddListener (() => { YesFunc (); });
+				yBtn.onClick.AddListener (() => { yFunc (); });
 			}
 			
 			btn = window.transform.FindChild( "NoButton" );
 			UnityEngine.UI.Button nBtn = btn.GetComponent<UnityEngine.UI.Button>();
-			MyDelegate NoFunc = Nfunc;
-			if (NoFunc != null) {
+			if (Nfunc != null) {
 				nBtn.onClick.RemoveAllListeners();
-				nBtn.onClick.AddListener (() => { NoFunc (); });
+				nBtn.onClick.AddListener (() => { Nfunc (); });
 			}
 
 			// Scores and HighScore are written only when the game state is None.
@@ -158,20 +156,17 @@ namespace Project
 					HighScore = GetNowScore();
 				}
 
-				string msg2 = "" + GetTimeScore();
 				btn = window.transform.FindChild( "Msg2" );
 				UnityEngine.UI.Text txt2 = btn.GetComponent<UnityEngine.UI.Text>();
-				txt2.text = msg2;
+				txt2.text = "" + GetTimeScore();
 
-				string msg3 = "" + GetKillScore();
 				btn = window.transform.FindChild( "Msg3" );
 				UnityEngine.UI.Text txt3 = btn.GetComponent<UnityEngine.UI.Text>();
-				txt3.text = msg3;
+				txt3.text = "" + GetKillScore();
 
-				string msg4 = "" + BonusScore;
 				btn = window.transform.FindChild( "Msg4" );
 				UnityEngine.UI.Text txt4 = btn.GetComponent<UnityEngine.UI.Text>();
-				txt4.text = msg4;
+				txt4.text = "" + BonusScore;
 			}
 
 			WindowEnabler( "TBWindow", true );
