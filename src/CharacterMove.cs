@@ -249,7 +249,6 @@ public class CharacterMove : MonoBehaviour
         if (Col.rigidbody)
         {
             Vector3 PowerPos = Vector3.zero;
-            Vector3 TargetPos = Col.transform.forward.normalized;
             Vector3 CharacterPos = CharTransform.forward;
 
             if (Ground)
