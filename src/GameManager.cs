@@ -74,13 +74,7 @@ public class GameManager : MonoBehaviour
         Manager.GetInstance().ItemManager.RemoveAllItem();
         SoundManager.instance.SetMusicPitch(1.0f);
 
-        Common common = Common.GetInstance();
-        common.PlayTime = 0;
-        common.KillCount = 0;
-        common.InitComboCount();
-        common.BonusScore = 0;
-        common.EnemyCount = 0;
-        common.CurCreateCount = 0;
+        Common.GetInstance().InitData();
 
         Time.timeScale = 1.0f;
         GameState = gameState.Ready;

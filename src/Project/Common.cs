@@ -90,7 +90,7 @@ namespace Project
 
 		}	
 
-		private void InitData()
+		public void InitData()
 		{
 			EnemyCount = 0;
 			CurCreateCount = 0;
