@@ -56,7 +56,8 @@ public class RankingServer : IDisposable
         HttpListenerRequest request = context.Request;
         int status = 200;
         string body;
-        if (request.Url.AbsolutePath.TrimEnd('/').EndsWith("/ranking") && request.HttpMethod == "GET")
+        bool ranking = request.Url.AbsolutePath.TrimEnd('/').EndsWith("/ranking");
+        if (ranking && request.HttpMethod == "GET")
         {
             int start = int.TryParse(request.QueryString["start"], out int s) ? s : 0;
             int end = int.TryParse(request.QueryString["end"], out int e) ? e : 99;
@@ -64,7 +65,7 @@ public class RankingServer : IDisposable
                 body = string.Concat(scores.OrderByDescending(p => p.Value).ThenBy(p => p.Key, StringComparer.Ordinal)
                     .Skip(start).Take(Math.Max(0, end - start + 1)).Select(p => p.Key + "," + p.Value + "\n"));
         }
-        else if (request.Url.AbsolutePath.TrimEnd('/').EndsWith("/ranking") && request.HttpMethod == "POST")
+        else if (ranking && request.HttpMethod == "POST")
         {
             string form = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd();
             var fields = form.Split('&').Select(f => f.Split('=', 2)).Where(f => f.Length == 2)
