@@ -36,7 +36,7 @@ public class MoreJobTests
     }
 
     [Fact]
-    public void PauseFreezesAndResumesButNotDuringCountdown()
+    public void PauseFreezesResumesAndRestartsButNotDuringCountdown()
     {
         using var p = new Play();
         p.Title().Do("click Title/StartGame", "click UI/Ingame/PauseButton");
@@ -52,6 +52,9 @@ public class MoreJobTests
         Assert.Equal(gameState.Start, p.Game.GameState);
         Assert.False(p.Shown("UI/Pause"));
         Assert.True(p.Player.transform.position.z > at.z + 1.5f);
+        p.Do("place Player 0 -5 0", "wait 0.1", "click UI/Ingame/PauseButton", "click UI/Pause/Restart");
+        Assert.Equal((gameState.Count, 1f, 0, 0f), (p.Game.GameState, Time.timeScale, p.C.KillCount, p.C.PlayTime));
+        Assert.False(p.Shown("UI/TBWindow") || p.Shown("UI/Pause"));
     }
 
     [Fact]

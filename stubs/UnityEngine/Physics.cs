@@ -135,8 +135,10 @@ namespace UnityEngine
             }
             foreach (var (a, b) in before.Where(p => !now.Contains(p)).ToList())
             {
-                if (a) Engine.Send(a.gameObject, message + "Exit", arg(a, b));
-                if (b) Engine.Send(b.gameObject, message + "Exit", arg(b, a));
+                // As in the engine, a collider destroyed or made inactive while touching sends no exit.
+                if (!a || !b || !a.gameObject.activeInHierarchy || !b.gameObject.activeInHierarchy) continue;
+                Engine.Send(a.gameObject, message + "Exit", arg(a, b));
+                Engine.Send(b.gameObject, message + "Exit", arg(b, a));
             }
             before.Clear();
             before.UnionWith(now);
